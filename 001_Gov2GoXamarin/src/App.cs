@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using Gov2GoXamarin.Configuration;
 using Plugin.Connectivity;
 using Gov2GoXamarin.Repositories;
-using Gov2GoXamarin.Services;
 using Newtonsoft.Json;
 using Gov2GoXamarin.Models;
 using Plugin.Fingerprint;
@@ -46,7 +45,7 @@ namespace Gov2GoXamarin
         /// Static, so it survives new App instances; TrySetupLDClient only initializes it while it
         /// is still null.
         /// </summary>
-        public static LdClient ldClient { get; protected set; }
+        public static LdClient LdClient { get; protected set; }
 
         public App(string url)
         {
@@ -75,11 +74,11 @@ namespace Gov2GoXamarin
 
         private void TrySetupLDClient()
         {
-            if (ldClient == null)
+            if (LdClient == null)
             {
                 var user = User.Builder("aa0ceb").Anonymous(true).Build();
                 // Init waits at most 10 seconds for the client to start.
-                ldClient = LdClient.Init(EnvironmentSettings.GetLDKey(), user, TimeSpan.FromSeconds(10));
+                LdClient = LdClient.Init(EnvironmentSettings.GetLDKey(), user, TimeSpan.FromSeconds(10));
             }
         }
 

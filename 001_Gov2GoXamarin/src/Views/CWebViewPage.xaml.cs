@@ -29,6 +29,8 @@ using Gov2GoXamarin.Models.Accounts;
 using Gov2GoXamarin.Models.Devices;
 using Gov2GoXamarin.Security;
 using EnvironmentSettings = Gov2GoXamarin.Configuration.EnvironmentSettings;
+using Application = Xamarin.Forms.Application;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 
 namespace Gov2GoXamarin.Views
 {
@@ -330,7 +332,7 @@ namespace Gov2GoXamarin.Views
         {
 			// The "settings-biometrics" feature flag gates the prompt, and it counts as off when
 			// LaunchDarkly cannot supply a value.
-			if (App.ldClient.BoolVariation("settings-biometrics", false))
+			if (App.LdClient.BoolVariation("settings-biometrics", false))
             {
 				await SetEncryptedToken();
 				await AuthenticateAsync("Please verify your fingerprint.");

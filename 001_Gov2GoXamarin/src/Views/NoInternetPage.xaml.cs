@@ -8,6 +8,7 @@ using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+using Gov2GoXamarin.Configuration;
 using Gov2GoXamarin.Extensions;
 
 using Plugin.Connectivity;
@@ -53,7 +54,7 @@ namespace Gov2GoXamarin.Views
             // While offline, a tap does nothing and the user stays on this page.
             if (!CrossConnectivity.Current.IsConnected)
                 return;
-            Application.Current.MainPage = new NavigationPage(new CWebViewPage()).SetBarColorDefaults();
+            Application.Current.MainPage = new NavigationPage(new CWebViewPage(EnvironmentSettings.GetFrontendUrl() + EnvironmentSettings.GetBustVersion())).SetBarColorDefaults();
         }
 
         #endregion
