@@ -11,7 +11,6 @@ using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
 using Gov2GoXamarin.Droid.Jobs;
 using Gov2GoXamarin.Droid.Receivers;
-using LaunchDarkly.Sdk;
 
 namespace Gov2GoXamarin.Droid
 {
@@ -48,6 +47,8 @@ namespace Gov2GoXamarin.Droid
             SplashScreen.InstallSplashScreen(this);
             base.OnCreate(savedInstanceState);
             LoadApp(savedInstanceState);
+            _jobScheduler = (Android.App.Job.JobScheduler)GetSystemService(JobSchedulerService);
+            StartIndicatorService();
             // Adjust layout when virtual keyboard appears
             Xamarin.Forms.PlatformConfiguration.AndroidSpecific.Application.UseWindowSoftInputModeAdjust(Xamarin.Forms.Application.Current.On<Xamarin.Forms.PlatformConfiguration.Android>(), Xamarin.Forms.PlatformConfiguration.AndroidSpecific.WindowSoftInputModeAdjust.Resize);
         }

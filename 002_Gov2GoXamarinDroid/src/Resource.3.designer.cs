@@ -548,6 +548,9 @@ namespace Gov2GoXamarin.Droid {
             // aapt resource value: 0x7f0700ba
             public const int tooltip_frame_light = 2131165370;
             
+            // aapt resource value: 0x7f0700bb
+            public const int g2gGreenCheckmarkLarge = 2131165371;
+            
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
