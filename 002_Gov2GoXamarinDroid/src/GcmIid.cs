@@ -35,9 +35,9 @@ namespace Gov2GoXamarin.Droid
             Intent intent = new Intent(this, typeof(MainActivity));
             intent.AddFlags(ActivityFlags.ClearTop);
 
-            // OneShot means the tap intent works once; Immutable is required for PendingIntents
-            // from Android 12.
-            PendingIntent pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
+            // Every notification shares this tap intent, so it is not one-shot; Immutable is
+            // required for PendingIntents from Android 12.
+            PendingIntent pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.Immutable);
 
             var notificationManager = (NotificationManager)GetSystemService(NotificationService);
             Notification.Builder builder;

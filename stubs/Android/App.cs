@@ -233,7 +233,7 @@ namespace Android.App
     }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 0x40000000, Immutable = 0x4000000 }
+    public enum PendingIntentFlags { Immutable = 0x4000000 }
 
     public class PendingIntent
     {

@@ -36,7 +36,7 @@ namespace Gov2GoXamarin.Droid.Receivers
 
             var intent = new Intent(this, typeof(MainActivity));
             intent.AddFlags(ActivityFlags.ClearTop);
-            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
+            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.Immutable);
 
             var notification = new Notification.Builder(this, Gov2GoNotificationChannelId)
                 .SetSmallIcon(Resource.Drawable.notify_panel_notification_icon_bg)
