@@ -19,7 +19,7 @@ namespace Gov2GoXamarin
         {
             get
             {
-                return GetValue(SourceURLProperty).ToString();
+                return (string)GetValue(SourceURLProperty);
             }
             set
             {

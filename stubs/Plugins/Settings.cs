@@ -1,10 +1,12 @@
 /*
  * Stand-in for Plugin.Settings: keeps the app's settings in a JSON file beside the program, so a
- * restart keeps them.
+ * restart keeps them. Also the stand-in for Xamarin.Essentials.SecureStorage, whose keystore-backed
+ * store is the device's: it keeps its values in a file of its own the same way.
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Settings.Abstractions;
@@ -54,6 +56,22 @@ namespace Plugin.Settings
                 File.WriteAllText(_path, JsonConvert.SerializeObject(_values, Formatting.Indented));
             }
             return true;
+        }
+    }
+}
+
+namespace Xamarin.Essentials
+{
+    public static class SecureStorage
+    {
+        static readonly ISettings Store = new Plugin.Settings.FileSettings(Path.Combine(AppContext.BaseDirectory, "secure-storage.json"));
+
+        public static Task<string> GetAsync(string key) => Task.FromResult(Store.GetValueOrDefault<string>(key, null));
+
+        public static Task SetAsync(string key, string value)
+        {
+            Store.AddOrUpdateValue(key, value);
+            return Task.CompletedTask;
         }
     }
 }

@@ -10,6 +10,7 @@ using Gov2GoXamarin.Configuration;
 using Gov2GoXamarin.Plugins;
 using Gov2GoXamarin.Views;
 using Plugin.Badge;
+using Plugin.Settings;
 using Xamarin.Forms;
 using Xunit;
 
@@ -24,6 +25,8 @@ namespace Gov2GoXamarin.Tests
             Host.Launch();
             Assert.IsType<CWebViewPage>(Host.CurrentPage);
             Assert.Equal(Host.FrontendUrl + "?version=42", Host.WebViewUrl);
+            Host.WebView.SourceURL = null;
+            Assert.Null(Host.WebView.SourceURL);
 
             Host.Reset();
             Host.Launch("g2g://app.citizenportal.example/#/verify/abc%2F1");
@@ -46,6 +49,8 @@ namespace Gov2GoXamarin.Tests
             Assert.Equal(0, CrossBadge.Current.Count);
             Assert.NotEqual(previousModulus, ApplicationSettings.CryptoKeyModulus);
             Assert.NotEmpty(Convert.FromBase64String(ApplicationSettings.CryptoKeyD));
+            // The private key parts stay out of the plain settings.
+            Assert.NotEqual(ApplicationSettings.CryptoKeyD, CrossSettings.Current.GetValueOrDefault("CryptoKeyD", string.Empty));
         }
 
         [Fact]

@@ -1,13 +1,15 @@
 /*
- * Persists session and device state through the Settings plugin, with each property reading or
- * writing one key on every access instead of caching. Strings default to empty and flags to false
- * when a key has never been written. The repositories and request builder read the token, e-mail
- * and user agent here, and ClearUserSettings resets the per-user subset when the account changes.
+ * Persists session and device state through the Settings plugin, and the private key parts through
+ * secure storage, with each property reading or writing one key on every access instead of caching.
+ * Strings default to empty and flags to false when a key has never been written. The repositories
+ * and request builder read the token, e-mail and user agent here, and ClearUserSettings resets the
+ * per-user subset when the account changes.
  */
 using System;
 
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
+using Xamarin.Essentials;
 
 namespace Gov2GoXamarin.Configuration
 {
@@ -93,6 +95,7 @@ namespace Gov2GoXamarin.Configuration
 
         /// <summary>
         /// Each key part is stored as a separate string, and ClearUserSettings resets none of them.
+        /// The private parts are kept in the device's secure storage, not in the plain settings.
         /// </summary>
         public static string CryptoKeyModulus
         {
@@ -108,38 +111,38 @@ namespace Gov2GoXamarin.Configuration
 
         public static string CryptoKeyD
         {
-            get { return AppSettings.GetValueOrDefault("CryptoKeyD", string.Empty); }
-            set { AppSettings.AddOrUpdateValue("CryptoKeyD", value); }
+            get { return SecureStorage.GetAsync("CryptoKeyD").Result ?? string.Empty; }
+            set { SecureStorage.SetAsync("CryptoKeyD", value).Wait(); }
         }
 
         public static string CryptoKeyDP
         {
-            get { return AppSettings.GetValueOrDefault("CryptoKeyDP", string.Empty); }
-            set { AppSettings.AddOrUpdateValue("CryptoKeyDP", value); }
+            get { return SecureStorage.GetAsync("CryptoKeyDP").Result ?? string.Empty; }
+            set { SecureStorage.SetAsync("CryptoKeyDP", value).Wait(); }
         }
 
         public static string CryptoKeyDQ
         {
-            get { return AppSettings.GetValueOrDefault("CryptoKeyDQ", string.Empty); }
-            set { AppSettings.AddOrUpdateValue("CryptoKeyDQ", value); }
+            get { return SecureStorage.GetAsync("CryptoKeyDQ").Result ?? string.Empty; }
+            set { SecureStorage.SetAsync("CryptoKeyDQ", value).Wait(); }
         }
 
         public static string CryptoKeyInverseQ
         {
-            get { return AppSettings.GetValueOrDefault("CryptoKeyInverseQ", string.Empty); }
-            set { AppSettings.AddOrUpdateValue("CryptoKeyInverseQ", value); }
+            get { return SecureStorage.GetAsync("CryptoKeyInverseQ").Result ?? string.Empty; }
+            set { SecureStorage.SetAsync("CryptoKeyInverseQ", value).Wait(); }
         }
 
         public static string CryptoKeyP
         {
-            get { return AppSettings.GetValueOrDefault("CryptoKeyP", string.Empty); }
-            set { AppSettings.AddOrUpdateValue("CryptoKeyP", value); }
+            get { return SecureStorage.GetAsync("CryptoKeyP").Result ?? string.Empty; }
+            set { SecureStorage.SetAsync("CryptoKeyP", value).Wait(); }
         }
 
         public static string CryptoKeyQ
         {
-            get { return AppSettings.GetValueOrDefault("CryptoKeyQ", string.Empty); }
-            set { AppSettings.AddOrUpdateValue("CryptoKeyQ", value); }
+            get { return SecureStorage.GetAsync("CryptoKeyQ").Result ?? string.Empty; }
+            set { SecureStorage.SetAsync("CryptoKeyQ", value).Wait(); }
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace Gov2GoXamarin.Configuration
         /// </summary>
         public static string GetBustVersion()
         {
-            var bustString = App.LdClient.StringVariation("native-cache-bust-cache-url-version", "null");
+            var bustString = App.LdClient.StringVariation("native-cache-bust-cache-url-version", "Not Set");
             var bustVersion = "";
             // Ordinal, case-sensitive match: only the exact value "Not Set" yields an empty
             // string, while a flag value of 42 yields "?version=42".

@@ -26,7 +26,7 @@ namespace Gov2GoXamarin.Repositories.Accounts
         {
             HttpServiceRequestMessage message = new HttpServiceRequestMessage(HttpMethod.Get, "/api/v1/accounts/settings");
             HttpServiceResponseMessage<AccountSettingsResponse> response = await _client.SendRequestHandler<AccountSettingsResponse>(message);
-            if (response.Response != null && response.Response.IsSuccessStatusCode && response.ContentData.Data != null)
+            if (response.Response != null && response.Response.IsSuccessStatusCode && response.ContentData?.Data != null)
             {
                 // When the account changes and an e-mail was already stored, the previous user's
                 // token, registration, biometrics and crypto flags are cleared before the new

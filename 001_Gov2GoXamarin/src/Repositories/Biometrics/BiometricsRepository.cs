@@ -56,7 +56,7 @@ namespace Gov2GoXamarin.Repositories.Biometrics
             message.SetContent(request);
 
             HttpServiceResponseMessage<BiometricsResponse> response = await _client.SendRequestHandler<BiometricsResponse>(message);
-            if (response.Response != null && response.Response.IsSuccessStatusCode && response.ContentData.Data != null)
+            if (response.Response != null && response.Response.IsSuccessStatusCode && response.ContentData?.Data != null)
             {
                 // The token is kept in ApplicationSettings.BiometricsEncryptedToken; the method's
                 // return value does not carry it.
@@ -75,7 +75,7 @@ namespace Gov2GoXamarin.Repositories.Biometrics
             HttpServiceResponseMessage<BaseResponse> response = await _client.SendRequestHandler<BaseResponse>(message);
             // Success needs both a success status and a non-empty e-mail in the reply's user
             // object.
-            if (response.Response != null && response.Response.IsSuccessStatusCode && !string.IsNullOrEmpty(response.ContentData.User.Email))
+            if (response.Response != null && response.Response.IsSuccessStatusCode && !string.IsNullOrEmpty(response.ContentData?.User?.Email))
             {
                 Analytics.TrackEvent("Decrypted Token successfully sent and verified by G2G.");
                 return true;
