@@ -42,7 +42,7 @@ namespace Gov2GoXamarin.Droid
             var notificationManager = (NotificationManager)GetSystemService(NotificationService);
             Notification.Builder builder;
             //START: temporary addition for push notification bug fix and android 8 channel handling
-            if ((int)Android.OS.Build.VERSION.SdkInt > 25) //25 is Nougat 7.1.1
+            if (Android.OS.Build.VERSION.SdkInt > BuildVersionCodes.NMr1)
             {
                 builder = this.OreoNotification(message, pendingIntent);
 

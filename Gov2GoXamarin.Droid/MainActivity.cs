@@ -296,7 +296,7 @@ namespace Gov2GoXamarin.Droid
                                        .SetRequiredNetworkType(Android.App.Job.NetworkType.Any)
                                        .Build();
             int result = _jobScheduler.Schedule(jobInfo);
-            if (result == (int)Android.App.Job.JobScheduler.ResultFailure)
+            if (result == Android.App.Job.JobScheduler.ResultFailure)
                 Android.Util.Log.Info("Gov2Go", "Scheduling Indicator Service job failed.");
             else
                 Android.Util.Log.Info("Gov2Go", "Scheduling Indicator Service job success.");

@@ -24,7 +24,7 @@ namespace Android.Runtime
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { O = 26, Tiramisu = 33 }
+    public enum BuildVersionCodes { NMr1 = 25, O = 26, Tiramisu = 33 }
 
     public static class Build
     {
