@@ -40,7 +40,7 @@ namespace Gov2GoXamarin.Security
 			// Loaded outside the try, so missing or malformed stored key values throw to the
 			// caller instead of being tracked.
 			var rsaKeys                 = GetKeyFromSettings();
-            var decryptedStringToString = string.Empty;
+            var decryptedString         = string.Empty;
             try
             {
 				using (var rsa         = RSA.Create())
@@ -52,9 +52,9 @@ namespace Gov2GoXamarin.Security
 					// little-endian, so the sender must encode the text that way before
 					// encrypting.
 					var decryptedBytesAsUnicode  = rsa.Decrypt(stringToDecryptAsBytes, RSAEncryptionPadding.Pkcs1);
-					decryptedStringToString      = Encoding.Unicode.GetString(decryptedBytesAsUnicode);
+					decryptedString              = Encoding.Unicode.GetString(decryptedBytesAsUnicode);
 			    }
-                return decryptedStringToString;
+                return decryptedString;
             }
             catch (Exception e)
             {
@@ -68,7 +68,7 @@ namespace Gov2GoXamarin.Security
 				// the assignment is the last step in the block and was never reached.
 				Crashes.TrackError(e, properties);
 			}
-            return decryptedStringToString;
+            return decryptedString;
         }
 
         private static RSAParameters GenerateRsaKeyPairs()
@@ -77,14 +77,13 @@ namespace Gov2GoXamarin.Security
             {
                 // Passing true exports the private parameters too; the RSA instance is then
                 // disposed and only the exported values survive.
-                var rsaKeys = rsa.ExportParameters(true);
-                return rsaKeys;
+                return rsa.ExportParameters(true);
             }
         }
 
         private static RSAParameters GetKeyFromSettings()
         {
-            var key = new RSAParameters
+            return new RSAParameters
             {
                 D        = Convert.FromBase64String(ApplicationSettings.CryptoKeyD),
                 DP       = Convert.FromBase64String(ApplicationSettings.CryptoKeyDP),
@@ -95,8 +94,6 @@ namespace Gov2GoXamarin.Security
                 P        = Convert.FromBase64String(ApplicationSettings.CryptoKeyP),
                 Q        = Convert.FromBase64String(ApplicationSettings.CryptoKeyQ)
             };
-
-            return key;
         }
 
         #endregion

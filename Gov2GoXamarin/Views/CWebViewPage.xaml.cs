@@ -136,9 +136,9 @@ namespace Gov2GoXamarin.Views
 				// check webview source if action has no URL
 				if (sender is Gov2GoWebView webView)
 				{
-					if (webView.Source is UrlWebViewSource sourceSource)
+					if (webView.Source is UrlWebViewSource urlWebViewSource)
 					{
-						currentUrl = sourceSource.Url;
+						currentUrl = urlWebViewSource.Url;
 					}
 				}
 			}
@@ -317,12 +317,11 @@ namespace Gov2GoXamarin.Views
 				&& !string.IsNullOrEmpty(ApplicationSettings.UserEmail)
 				&& ApplicationSettings.CryptoSent)
 			{
-				BiometricsResponse response = await App.Repositories.Biometrics.Get(new BiometricsRequest()
+				return await App.Repositories.Biometrics.Get(new BiometricsRequest()
 				{
 					DeviceId = CrossDeviceInfo.Current.Id,
 					CitizenUserEmail = ApplicationSettings.UserEmail
 				});
-				return response;
 			}
 
 			return null;
